@@ -232,7 +232,6 @@ namespace TelsaVo
         {
             UInt16 ret = 0;
 
-            // Set before any write, so errMsg reads DONE even when the method returns false.
             errMsg = string.Format("Program {0} DONE!", binPath);
 
             using (Stream fileStream = new MemoryStream(Resources.TG_AURA3_BreathingW_LowDuty0_2_ARGBx15__20210302_0x002A5345))
@@ -295,6 +294,10 @@ namespace TelsaVo
                 fileStream.Close();
                 ret |= SOLNOTRA_Write_Datas(idx, (ushort)SDK_Def.SOLNOTRA_XBI_Reg.XBICFG, 0);
                 ret |= SOLNOTRA_Write_Datas(idx, SDK_Def.SOLNOTRA_Chip_Config, 0);
+            }
+            if (ret != 0)
+            {
+                errMsg = "SDK SMbus R/W err";
             }
             return (ret == 0);
         }

@@ -56,7 +56,7 @@ namespace ISP_Flash_tool_by_SDK.Tests
         }
 
         [Fact]
-        public void Program_then_Verify_passes_and_Verify_fails_at_0_after_Erase()
+        public void Program_then_Verify_passes_Verify_fails_at_0_after_Erase_and_Program_fails_without_the_chip()
         {
             byte[] image = Resources.TG_AURA3_BreathingW_LowDuty0_2_ARGBx15__20210302_0x002A5345;
             ProgressBar bar = Find<ProgressBar>("progressBar");
@@ -71,6 +71,10 @@ namespace ISP_Flash_tool_by_SDK.Tests
             Assert.Equal("[pass] Erase DIMM0 0xEE: PASS\n[pass] Erase DIMM1 0x72: PASS\n", Click("btnErase"));
             Assert.Equal(string.Format("[fail] Verify DIMM0 0xEE: FAIL Verify Fail @0x0 file:{0:X} chipFF\n", image[0])
                 + string.Format("[fail] Verify DIMM1 0x72: FAIL Verify Fail @0x0 file:{0:X} chipFF\n", image[0]), Click("btnVerify"));
+
+            Environment.SetEnvironmentVariable("SB_SMBUS_SDK_DEVICES", "EE");
+            Assert.Equal("[pass] Program DIMM0 0xEE: PASS Program TG_AURA3_BreathingW_LowDuty0_2_ARGBx15__20210302_0x002A5345 DONE!\n"
+                + "[fail] Program DIMM1 0x72: FAIL SDK SMbus R/W err\n", Click("btnProgram"));
         }
 
         [Fact]
