@@ -383,8 +383,7 @@ namespace TelsaVo
         /// <summary>
         /// Sends up to 128 bytes in chunks of 16 at most: one byte as Write_Byte, two as a
         /// big-endian word, three or more as a block. count 0 or above 128 returns
-        /// SDK_ERROR_BAD_ARGUMENT. Status codes from the SMBus calls are collected but SDK_OK is
-        /// always returned.
+        /// SDK_ERROR_BAD_ARGUMENT; else the OR of the SMBus statuses.
         /// </summary>
         private UInt16 SOLNOTRA_Write_Datas(int idx, UInt16 address, byte[] datas, byte count)
         {
@@ -406,8 +405,7 @@ namespace TelsaVo
             {
                 do
                 {
-                    // CopyTo needs datas.Length + offset <= 128, or it throws.
-                    datas.CopyTo(txdata, offset);
+                    Array.Copy(datas, offset, txdata, 0, Math.Min(cnt, 16));
 
                     if (cnt >= 16)
                     {
@@ -448,7 +446,7 @@ namespace TelsaVo
                 return (ushort)SDK_Def.SDK_Status.SDK_ERROR_BAD_ARGUMENT;
             }
 
-            return (ushort)SDK_Def.SDK_Status.SDK_OK;
+            return ret;
         }
         /// <summary>
         /// Sets the register address, then writes one byte; returns the OR of both statuses.
