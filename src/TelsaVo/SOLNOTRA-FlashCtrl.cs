@@ -158,7 +158,7 @@ namespace TelsaVo
         {
             byte[] data = new byte[16];
 
-            SOLNOTRA_Read_Datas(idx, 0x6FF0, data, 16);
+            SOLNOTRA_Read_Datas(idx, SDK_Def.SOLNOTRA_ChecksumAddr, data, 16);
             SOLNOTRA_Write_Datas(idx, 0x820F, 0x19);
         }
 
@@ -178,7 +178,7 @@ namespace TelsaVo
 
                 // Status codes are OR-ed, so any failing call leaves ret nonzero, while the block
                 // read still runs after a failed address set.
-                ret |= SB_SMS_WriteWordEx(0, 0xee, (byte)SDK_Def.SOLNOTRA_SMBus_CMD.Set_Address, 0xb500);
+                ret |= SB_SMS_WriteWordEx(0, 0xee, (byte)SDK_Def.SOLNOTRA_SMBus_CMD.Set_Address, SDK_Def.BIN_Version_Addr);
                 ret |= SB_SMS_ReadBlockEx(0, 0xee, 0x85, cmdData, 5);
                 if (ret == 0)
                 {
