@@ -583,8 +583,7 @@ namespace TelsaVo
 
                             if (val == SDK_Def.SOLNOTRA_Chip_ID)
                             {
-                                DramSmbusAddr tmp = new DramSmbusAddr(i, SDK_Def.SMB_addr[j]);
-                                dramDeviceList.Add(tmp);
+                                dramDeviceList.Add(new DramSmbusAddr(i, SDK_Def.SMB_addr[j]));
                                 ++num_spd_blocks;
                             }
                             else
