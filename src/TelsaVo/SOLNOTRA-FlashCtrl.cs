@@ -320,7 +320,7 @@ namespace TelsaVo
             {
                 fileStream.Seek(0, SeekOrigin.Begin);
                 long fileLength = fileStream.Length;
-                byte[] buffer2 = new byte[1];
+                byte[] chipData = new byte[1];
 
                 int data;
                 init_MsgProgressBar((Int32)fileLength);
@@ -335,13 +335,13 @@ namespace TelsaVo
                 for (int i2 = 0; i2 < fileLength; ++i2)
                 {   // all bytes
                     ret |= SOLNOTRA_Write_Datas(idx, (ushort)SDK_Def.SOLNOTRA_XBI_Reg.XBIEFCMD, (byte)SDK_Def.SOLNOTRA_XBI_CMD.con_read);
-                    ret |= SOLNOTRA_Read_Datas(idx, (ushort)SDK_Def.SOLNOTRA_XBI_Reg.XBIEFDO, buffer2, 1);
+                    ret |= SOLNOTRA_Read_Datas(idx, (ushort)SDK_Def.SOLNOTRA_XBI_Reg.XBIEFDO, chipData, 1);
                     data = fileStream.ReadByte();
-                    if (data != buffer2[0])
+                    if (data != chipData[0])
                     {
                         // Any nonzero bit marks failure, because callers only test ret == 0.
                         ret |= 0x01;
-                        errMsg = string.Format("Verify Fail @0x{0:X} file:{1:X} chip{2:X}", i2, data, buffer2[0]);
+                        errMsg = string.Format("Verify Fail @0x{0:X} file:{1:X} chip{2:X}", i2, data, chipData[0]);
                         break;
                     }
 
