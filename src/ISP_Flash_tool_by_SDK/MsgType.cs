@@ -1,7 +1,3 @@
-using ISP_Flash_tool_by_SDK.Properties;
-using System.Linq.Expressions;
-using System.Security.Cryptography;
-
 namespace ISP_Flash_tool_by_SDK
 {
     /// <summary>
